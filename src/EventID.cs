@@ -1,0 +1,10 @@
+namespace SydaTia.Game
+{
+    public enum EventID
+    {
+        OnAddCoinNum,
+        OnFlipComboNumRefreshed,
+        OnSingleJumpFinished,
+        OnHeroTopPosition,
+    }
+}
