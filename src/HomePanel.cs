@@ -225,6 +225,12 @@ namespace SydaTia.Game
                 HideSelfWithAnim();
             });
 
+            m_SettingBtn.onClick.AddListener(() =>
+            {
+                AudioMgr.S.PlaySound("Sound_ButtonClick");
+                UIMgr.S.OpenPanel(UIID.SettingPanel);
+            });
+
             m_CoinText.text = GameDataMgr.S.GetPlayerInfoData().GetCoinNum().ToString();
         }
         /// <summary>
@@ -463,7 +469,7 @@ namespace SydaTia.Game
             int tempCount = GameplayMgr.S.playCount;
             if (tempCount >= 2)
             {
-                m_AdFreeIndex = UnityEngine.Random.Range(0, 5);
+                m_AdFreeIndex = UnityEngine.Random.Range(0, 4);
             }
         }
         

@@ -67,6 +67,7 @@ namespace SydaTia.Game
 
             EventSystem.S.Register<EventID>(EventID.OnFlipComboNumRefreshed, HandleEvent);
             EventSystem.S.Register<EventID>(EventID.OnSingleJumpFinished, HandleEvent);
+            EventSystem.S.Register<EventID>(EventID.OnHeroTopPosition, HandleEvent);
         }
 
         protected override void OnClose()
@@ -74,13 +75,14 @@ namespace SydaTia.Game
             base.OnClose();
             EventSystem.S.UnRegister<EventID>(EventID.OnFlipComboNumRefreshed, HandleEvent);
             EventSystem.S.UnRegister<EventID>(EventID.OnSingleJumpFinished, HandleEvent);
+            EventSystem.S.UnRegister<EventID>(EventID.OnHeroTopPosition, HandleEvent);
         }
 
         private void Init()
         {
             m_HomeBtn.onClick.AddListener(() =>
             {
-
+                Game.GameStateMgr.S.EndGame();
             });
         }
 
