@@ -6,7 +6,6 @@ namespace DG.Tweening
 {
     public enum Ease
     {
-        Linear,
         OutBack,
     }
 
