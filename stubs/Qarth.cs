@@ -41,20 +41,23 @@ namespace Qarth
 
         public void Register<T>(T key, OnEvent fun)
         {
-            m_Handlers.TryGetValue(Convert.ToInt32(key), out OnEvent handlers);
-            m_Handlers[Convert.ToInt32(key)] = handlers + fun;
+            int id = Convert.ToInt32(key);
+            m_Handlers.TryGetValue(id, out OnEvent handlers);
+            m_Handlers[id] = handlers + fun;
         }
 
         public void UnRegister<T>(T key, OnEvent fun)
         {
-            m_Handlers.TryGetValue(Convert.ToInt32(key), out OnEvent handlers);
-            m_Handlers[Convert.ToInt32(key)] = handlers - fun;
+            int id = Convert.ToInt32(key);
+            m_Handlers.TryGetValue(id, out OnEvent handlers);
+            m_Handlers[id] = handlers - fun;
         }
 
         public void Send<T>(T key, params object[] param)
         {
-            m_Handlers.TryGetValue(Convert.ToInt32(key), out OnEvent handlers);
-            handlers?.Invoke(Convert.ToInt32(key), param);
+            int id = Convert.ToInt32(key);
+            m_Handlers.TryGetValue(id, out OnEvent handlers);
+            handlers?.Invoke(id, param);
         }
     }
 
