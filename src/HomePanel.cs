@@ -142,10 +142,10 @@ namespace SydaTia.Game
                 this.HideSelfWithAnim();
             });
 
-            m_AddRopeToggle.onValueChanged.AddListener(delegate(bool ison)
+            m_AddRopeToggle.onValueChanged.AddListener(delegate(bool isOn)
             {
                 AudioMgr.S.PlaySound("Sound_ButtonClick");
-                if (ison)
+                if (isOn)
                 {
                     m_index = 0;
                     ShowPop();
@@ -161,10 +161,10 @@ namespace SydaTia.Game
                 }
             });
 
-            m_AddRotateToggle.onValueChanged.AddListener(delegate(bool ison)
+            m_AddRotateToggle.onValueChanged.AddListener(delegate(bool isOn)
             {
                 AudioMgr.S.PlaySound("Sound_ButtonClick");
-                if (ison)
+                if (isOn)
                 {
                     m_index = 1;
                     ShowPop();
@@ -179,10 +179,10 @@ namespace SydaTia.Game
                 }
             });
 
-            m_AddFeverTimeToggle.onValueChanged.AddListener(delegate(bool ison)
+            m_AddFeverTimeToggle.onValueChanged.AddListener(delegate(bool isOn)
             {
                 AudioMgr.S.PlaySound("Sound_ButtonClick");
-                if (ison)
+                if (isOn)
                 {
                     m_index = 2;
                     ShowPop();
@@ -197,10 +197,10 @@ namespace SydaTia.Game
                 }
             });
 
-            m_AddScoreRatioToggle.onValueChanged.AddListener(delegate(bool ison)
+            m_AddScoreRatioToggle.onValueChanged.AddListener(delegate(bool isOn)
             {
                 AudioMgr.S.PlaySound("Sound_ButtonClick");
-                if (ison)
+                if (isOn)
                 {
                     m_index = 3;
                     ShowPop();
@@ -269,7 +269,7 @@ namespace SydaTia.Game
             return GameDataMgr.S.GetPlayerInfoData().GetCoinNum() >= needMoney;
         }
 
-        private void OnRopBtnClick()
+        private void OnRopeBtnClick()
         {
             AudioMgr.S.PlaySound("Sound_LevelUp");
             ParticalMgr.S.ShowUIEffect("Effect_Upgrade" , m_AddRopeToggle.transform.position);
@@ -311,7 +311,7 @@ namespace SydaTia.Game
             {
                 case 0:
                     m_Level = GameDataMgr.S.GetPlayerInfoData().ropeLevel;
-                    m_ClickAction = OnRopBtnClick;
+                    m_ClickAction = OnRopeBtnClick;
                     break;
                 case 1:
                     m_Level = GameDataMgr.S.GetPlayerInfoData().rotateSpeedLevel;
@@ -466,8 +466,7 @@ namespace SydaTia.Game
         /// </summary>
         private void CheckAdFreeByPlayCount()
         {
-            int tempCount = GameplayMgr.S.playCount;
-            if (tempCount >= 2)
+            if (GameplayMgr.S.playCount >= 2)
             {
                 m_AdFreeIndex = UnityEngine.Random.Range(0, 4);
             }
@@ -481,7 +480,7 @@ namespace SydaTia.Game
         {
             for (int i = 0; i < 4; i++)
             {
-                int tempLevel = GameDataMgr.S.GetPlayerInfoData().GetLevelByIndex(i);
+                int level = GameDataMgr.S.GetPlayerInfoData().GetLevelByIndex(i);
                 bool isAdFree = false;
                 int index = -1;
                 if (m_CurrentState != null)
@@ -489,7 +488,7 @@ namespace SydaTia.Game
                     isAdFree = m_CurrentState.canAdBuy;
                     index = m_CurrentState.index;
                 }
-                if (IsMoneyEnough(TDSkillConfigTable.GetCost(tempLevel, i)) || m_AdFreeIndex == i || (isAdFree  && index == i))
+                if (IsMoneyEnough(TDSkillConfigTable.GetCost(level, i)) || m_AdFreeIndex == i || (isAdFree  && index == i))
                 {
                     SetLevelTip(i, true);
                 }
