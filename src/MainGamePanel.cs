@@ -95,8 +95,7 @@ namespace SydaTia.Game
             }
             else if (eventId == (int)EventID.OnFlipComboNumRefreshed)
             {
-                int temp = (int)param[0];
-                RefreshCombo(temp);
+                RefreshCombo((int)param[0]);
             }
             else if(eventId == (int)EventID.OnHeroTopPosition)
             {
@@ -128,7 +127,7 @@ namespace SydaTia.Game
 
             // Progress toward the best score, capped at 1. If the best score is 0 the division
             // gives infinity or NaN.
-            m_FillImage.fillAmount = Mathf.Min(currentScore / (float)highScore,1);
+            m_FillImage.fillAmount = Mathf.Min(currentScore / highScore,1);
         }
 
         private void RefreshCombo(int comboNum)
@@ -140,17 +139,17 @@ namespace SydaTia.Game
             }else
             {
                 m_ComboObj.SetActive(true);
-                int lenth = 10;
+                int length = 10;
                 // Tier is the tens digit and the fill is the remainder: combo 27 gives tier 2 and
                 // fill 0.7.
-                int effectIndex = comboNum / lenth;
-                int num = comboNum - lenth * effectIndex;
-                float fillAmmount =  (float)num / (float)lenth;
-                ShowComboEffect(effectIndex, fillAmmount, true);
+                int effectIndex = comboNum / length;
+                int num = comboNum - length * effectIndex;
+                float fillAmount =  (float)num / length;
+                ShowComboEffect(effectIndex, fillAmount, true);
             }
         }
 
-        private void ShowComboEffect(int effectIndex, float fillAmmount, bool active)
+        private void ShowComboEffect(int effectIndex, float fillAmount, bool active)
         {
             if(m_LastEffectIndex != effectIndex && effectIndex >= 0)
             {
@@ -197,20 +196,20 @@ namespace SydaTia.Game
             //设置文字颜色
             m_ComboTextImage.color = m_ComboTextColorList[effectIndex];
             //设置填充量
-            m_ComboTextImage.fillAmount = fillAmmount;
+            m_ComboTextImage.fillAmount = fillAmount;
             m_ComboObj.SetActive(active);
 
             // Quick shrink-and-back pulse, 0.05 s each way, on the background and the combo
             // number.
-            Sequence sequeue = DOTween.Sequence();
-            sequeue.Append(m_ComboBgList[effectIndex].transform.DOScale(Vector3.one * 0.8f, 0.05f));
-            sequeue.Append(m_ComboBgList[effectIndex].transform.DOScale(Vector3.one, 0.05f));
+            Sequence bgSequence = DOTween.Sequence();
+            bgSequence.Append(m_ComboBgList[effectIndex].transform.DOScale(Vector3.one * 0.8f, 0.05f));
+            bgSequence.Append(m_ComboBgList[effectIndex].transform.DOScale(Vector3.one, 0.05f));
 
-            Sequence sequeue1 = DOTween.Sequence();
-            sequeue1.Append(m_FlipComboNumText.transform.DOScale(Vector3.one * 0.8f, 0.05f));
-            sequeue1.Append(m_FlipComboNumText.transform.DOScale(Vector3.one, 0.05f));
+            Sequence comboNumSequence = DOTween.Sequence();
+            comboNumSequence.Append(m_FlipComboNumText.transform.DOScale(Vector3.one * 0.8f, 0.05f));
+            comboNumSequence.Append(m_FlipComboNumText.transform.DOScale(Vector3.one, 0.05f));
 
-            Log.i("Show effect index: " + effectIndex + " fill amount : " +fillAmmount);
+            Log.i("Show effect index: " + effectIndex + " fill amount : " +fillAmount);
         }
     }
 }
