@@ -91,7 +91,7 @@ namespace SydaTia.Game
         /// </summary>
         private void CountDown()
         {           
-            int id = Timer.S.Post2Really((i) => 
+            m_TimerId = Timer.S.Post2Really((i) => 
             {
                 m_TimeText.text = (m_CountDownTime - i).ToString();
                 m_Anim = UIAnimExtern.PlayScaleAnimQuence(m_CountDownObj,0, 0.15f, 1.1f, 0.95f, 1.15f, 1f);
@@ -102,8 +102,6 @@ namespace SydaTia.Game
                     Game.GameStateMgr.S.EndGame();
                 }
             }, 1, m_CountDownTime + 1);
-
-            m_TimerId = id;
         }
 
         private void OnAdComplete(bool isShowSuccess, bool isRewardSuccess, string rewardID)
